@@ -13,7 +13,7 @@ namespace SeeUp.Tests
         private class RecordingServiceLocal : IServiceLocal
         {
             public readonly CountdownEvent Arrived = new CountdownEvent(4);
-            public int StartId, PulsoId, UserDestino, Value3, ScreenUserOrigem;
+            public int StartId, PulsoId, ScreenUserOrigem;
             public string Comando;
             public ClassResolucao Resolucao;
 
@@ -23,9 +23,7 @@ namespace SeeUp.Tests
 
             public void SendComando(int idUserManager, string nomeUserAdm, int idcadUserDestino, string comando, string valueStr, string valueStrAux, int value2, int value3)
             {
-                UserDestino = idcadUserDestino;
-                Comando = comando + "|" + nomeUserAdm + "|" + valueStr + "|" + valueStrAux + "|" + idUserManager + "|" + value2;
-                Value3 = value3;
+                Comando = string.Join("|", idUserManager, nomeUserAdm, idcadUserDestino, comando, valueStr, valueStrAux, value2, value3);
                 Arrived.Signal();
             }
 
@@ -68,9 +66,7 @@ namespace SeeUp.Tests
                 Assert.True(service.Arrived.Wait(20000), "not every call reached the service");
                 Assert.Equal(7, service.StartId);
                 Assert.Equal(1234, service.PulsoId);
-                Assert.Equal(42, service.UserDestino);
-                Assert.Equal("bloquear|admin|a|b|3|5", service.Comando);
-                Assert.Equal(6, service.Value3);
+                Assert.Equal("3|admin|42|bloquear|a|b|5|6", service.Comando);
                 Assert.Equal(99, service.ScreenUserOrigem);
                 Assert.NotNull(service.Resolucao);
             }
