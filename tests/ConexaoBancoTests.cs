@@ -78,6 +78,8 @@ namespace SeeUp.Tests
             Assert.Equal(id, Call(b => b.ValidaClienteManager(email, "senha1")).id);
             Assert.Null(Call(b => b.ValidaClienteBanco(email, "errada")));
             Assert.Null(Call(b => b.ValidaClienteManager(email, "errada")));
+            // After a match the same connection still serves the next call.
+            Assert.Equal(id, Call(b => { b.ValidaClienteBanco(email, "senha1"); b.ValidaClienteManager(email, "senha1"); return b.ValidaClienteBanco(email, "senha1"); }).id);
 
             Assert.NotNull(Call(b => b.ValidaClienteBanco(desabilitado, "senha2")));
             Assert.Null(Call(b => b.ValidaClienteManager(desabilitado, "senha2")));
@@ -95,6 +97,12 @@ namespace SeeUp.Tests
             Assert.Equal(novo.id, logado.id);
             Assert.True(logado.habilitado);
             Assert.Null(Call(b => b.ValidaUsuario(novo.id, novo.assinatura, "errada", idCliente, novo.emailcliente)));
+            Assert.NotNull(Call(b =>
+            {
+                CadUsuarioServer outro = b.insertCadUsuario(idCliente, Unique("assinatura"), "senhaCliente", "descricao", Unique("pc"));
+                b.ValidaUsuario(outro.id, outro.assinatura, outro.senha, idCliente, outro.emailcliente);
+                return b.ValidaUsuario(outro.id, outro.assinatura, outro.senha, idCliente, outro.emailcliente);
+            }));
         }
 
         [Fact]
@@ -120,6 +128,7 @@ namespace SeeUp.Tests
 
             Assert.Equal(inserido.id, Call(b => b.ValidaUsuarioManager(nome, "nova", "c@x", "sc")).id);
             Assert.Null(Call(b => b.ValidaUsuarioManager(nome, "antiga", "c@x", "sc")));
+            Assert.NotNull(Call(b => { b.ValidaUsuarioManager(nome, "nova", "c@x", "sc"); return b.ValidaUsuarioManager(nome, "nova", "c@x", "sc"); }));
 
             gerente.habilitado = false;
             Call(b => b.InsertUpdateCadUsuarioManager(gerente));
@@ -158,6 +167,11 @@ namespace SeeUp.Tests
             Assert.DoesNotContain(dispositivoDesabilitado, dispositivos);
             var listaGerentes = Call(b => b.GetListaUsuarioManager()).Select(m => m.id).ToList();
             Assert.All(gerentes, id => Assert.Contains(id, listaGerentes));
+            Assert.Contains(clienteHabilitado, Call(b =>
+            {
+                b.GetListaClientesServer(); b.GetListaUsuarioManager(); b.GetListaUsuariosServer();
+                return b.GetListaClientesServer();
+            }).Select(c => c.id));
         }
     }
 }

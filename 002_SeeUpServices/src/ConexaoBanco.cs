@@ -206,6 +206,7 @@ namespace SeeUpServices
                         break;
                     }
                 }
+                dataReaderInsert.Close();
             }
             catch (Exception ex)
             {
@@ -285,6 +286,7 @@ namespace SeeUpServices
                     fechar_conexao();
                     return cadClienteValida;
                 }
+                dataReader.Close();
             }
             catch (Exception ex)
             {
@@ -335,6 +337,7 @@ namespace SeeUpServices
                     fechar_conexao();
                     return cadUsuario;
                 }
+                dataReader.Close();
             }
             catch (Exception ex)
             {
@@ -373,6 +376,7 @@ namespace SeeUpServices
                         break;
                     }
                 }
+                dataReader.Close();
             }
             catch (Exception ex)
             {
@@ -415,6 +419,7 @@ namespace SeeUpServices
                         break;
                     }
                 }
+                dataReader.Close();
             }
             catch (Exception ex)
             {
@@ -451,6 +456,7 @@ namespace SeeUpServices
                         cadClienteList.Add(cadCliente);
                     }
                 }
+                dataReader.Close();
 
             }
             catch (Exception ex)
@@ -489,6 +495,7 @@ namespace SeeUpServices
                         cadUsuarioManagerList.Add(cadUsuarioManager);
                     }
                 }
+                dataReader.Close();
             }
             catch (Exception ex)
             {
@@ -527,6 +534,7 @@ namespace SeeUpServices
                         cadUsuarioList.Add(cadUsuario);
                     }
                 }
+                dataReader.Close();
 
             }
             catch (Exception ex)
