@@ -168,7 +168,6 @@ namespace SeeUpServices
         public CadUsuarioServer insertCadUsuario(int id_cadCliente, string assinatura_cliente, string senha_cliente, string descricao_dispositivo, string nome_dispositivo)
         {
             string sqlInsert = null;
-            int assinatura = 0;
             CadUsuarioServer cadUsuarioInsert = null;
             try
             {
@@ -191,10 +190,8 @@ namespace SeeUpServices
                 {
                     while (dataReaderInsert.Read())
                     {
-                        assinatura = Convert.ToInt32(dataReaderInsert["id"]);
-
                         cadUsuarioInsert = new CadUsuarioServer();
-                        cadUsuarioInsert.id = assinatura;
+                        cadUsuarioInsert.id = Convert.ToInt32(dataReaderInsert["id"]);
                         cadUsuarioInsert.assinatura = dataReaderInsert["assinatura"].ToString();
                         cadUsuarioInsert.descricao = dataReaderInsert["descricao"].ToString();
                         cadUsuarioInsert.nome = dataReaderInsert["nome"].ToString();
